@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -77,6 +78,24 @@ namespace EvroDor.Tests
             InstallCore.Uninstall(sim);
 
             Assert.Equal(new[] { "own.wpr" }, Directory.GetFiles(presets).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void EmbedsTheAgreementAndTheProductArchive()
+        {
+            var assembly = typeof(InstallCore).Assembly;
+
+            using (var eula = new StreamReader(assembly.GetManifestResourceStream("EvroDor.Resources.eula.txt")))
+            {
+                Assert.NotEmpty(eula.ReadToEnd().Trim());
+            }
+
+            using (var product = new ZipArchive(assembly.GetManifestResourceStream("EvroDor.Resources.product.zip")))
+            {
+                Assert.All(product.Entries, e => Assert.Equal(e.Name, e.FullName));
+                Assert.Contains(product.Entries, e => e.Name.EndsWith(".wpr"));
+                Assert.Contains(product.Entries, e => e.Name.EndsWith(".pdf"));
+            }
         }
     }
 }
