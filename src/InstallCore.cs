@@ -79,7 +79,11 @@ namespace EvroDor
             return true;
         }
 
-        public static void Uninstall(Simulator sim)
+        /// <summary>
+        /// Returns false when a file or folder could not be deleted. The list file then stays if it
+        /// was not yet deleted, so another uninstall can finish the work.
+        /// </summary>
+        public static bool Uninstall(Simulator sim)
         {
             string weatherLocation = GetWeatherLocation(sim);
             string documentLocation = GetDocumentLocation();
@@ -110,7 +114,12 @@ namespace EvroDor
                     Directory.Delete(documentLocation, true);
                 }
             }
-            catch { }
+            catch
+            {
+                return false;
+            }
+
+            return true;
         }
 
         /// <summary>

@@ -63,8 +63,11 @@ namespace EvroDor.Pages
         {
             Button btn = (Button)sender;
 
-            InstallCore.Uninstall((Simulator)btn.Tag);
-            
+            if (!InstallCore.Uninstall((Simulator)btn.Tag))
+            {
+                return;
+            }
+
             btn.Content = "INSTALL";
         }
 
