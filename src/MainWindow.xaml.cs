@@ -58,7 +58,7 @@ namespace EvroDor
 
                 if(pdfDoc != null)
                 {
-                    Process.Start(@pdfDoc);
+                    Process.Start(pdfDoc);
                     // The installer ends once the guide has been launched.
                     Environment.Exit(0);
                 }
